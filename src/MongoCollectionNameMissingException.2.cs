@@ -9,7 +9,7 @@ using System.Runtime.Serialization;
 namespace MongoServices
 {
 	[Serializable]
-	public class MongoCollectionNameMissingException : ApplicationException
+	public partial class MongoCollectionNameMissingException : ApplicationException
 	{
         private MongoCollectionNameMissingException()
         {
@@ -18,11 +18,13 @@ namespace MongoServices
 		public MongoCollectionNameMissingException(Type mongoServicesModelType)
 			: base(FormatMessage(mongoServicesModelType))
 		{
+			this.ModelType = mongoServicesModelType;
 		}
 
 		public MongoCollectionNameMissingException(Type mongoServicesModelType, Exception innerException)
 			: base(FormatMessage(mongoServicesModelType), innerException)
 		{
+			this.ModelType = mongoServicesModelType;
 		}
 
 		protected MongoCollectionNameMissingException(SerializationInfo info, StreamingContext context)

@@ -2,12 +2,8 @@ namespace MongoServices
 {
     using System;
 
-    public class MongoCollectionNameMissingException : Exception
+    public partial class MongoCollectionNameMissingException : ApplicationException
     {
         public Type ModelType { get; private set; }
-        public MongoCollectionNameMissingException(Type modelType)
-        {
-            ModelType = modelType;
-        }
     }
 }
