@@ -2,7 +2,6 @@
 
 namespace MongoServices.Tests
 {
-    using System;
     using System.ComponentModel.DataAnnotations;
 
     using MongoDB.Driver;
