@@ -89,10 +89,11 @@ namespace MongoServer
 
         private List<BsonDocument> Handle(int opCode, BinaryReader message)
         {
+            message.ReadInt32();
+            var fullName = ReadCString(message);
             if (opCode == OpInsert)
             {
-                message.ReadInt32();
-                var documents = this.Collection(ReadCString(message));
+                var documents = this.Collection(fullName);
                 while (message.BaseStream.Position < message.BaseStream.Length)
                 {
                     documents.Add(ReadDocument(message));
@@ -101,8 +102,7 @@ namespace MongoServer
             }
             if (opCode == OpUpdate || opCode == OpDelete)
             {
-                message.ReadInt32();
-                var documents = this.Collection(ReadCString(message));
+                var documents = this.Collection(fullName);
                 var flags = message.ReadInt32();
                 var selector = ReadDocument(message);
                 var index = documents.FindIndex(d => Matches(d, selector));
@@ -132,8 +132,6 @@ namespace MongoServer
             }
             if (opCode == OpQuery)
             {
-                message.ReadInt32();
-                var fullName = ReadCString(message);
                 var skip = message.ReadInt32();
                 var limit = message.ReadInt32();
                 var query = ReadDocument(message);
