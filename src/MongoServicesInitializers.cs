@@ -67,7 +67,7 @@ namespace MongoServices
 
         private static Action<Assembly, Type, List<Type>> getTypes = (assembly, type, list) =>
         {
-            list.AddRange(assembly.GetTypes().Where(t => type.IsAssignableFrom(t) && t.IsClass));
+            list.AddRange(assembly.GetTypes().Where(t => type.IsAssignableFrom(t) && t.IsClass && !t.IsAbstract));
         };
 
         public static void SetMongoUrlProvider(Func<MongoUrl> provider)

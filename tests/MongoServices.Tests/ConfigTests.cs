@@ -16,9 +16,14 @@ namespace MongoServices.Tests
     {
     }
 
-    public class ServiceInitializer : IMongoServicesServiceInitializer
+    public abstract class SharedServiceInitializer : IMongoServicesServiceInitializer
     {
-        public void Setup()
+        public abstract void Setup();
+    }
+
+    public class ServiceInitializer : SharedServiceInitializer
+    {
+        public override void Setup()
         {
             ConfigTests.SetupsRun.Add("service");
         }
